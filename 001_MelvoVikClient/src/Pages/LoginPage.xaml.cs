@@ -1,12 +1,13 @@
 using Microsoft.Maui.Authentication;
 using Microsoft.Maui.ApplicationModel;
+using MelvoVik.Client.Services;
 
 namespace MelvoVik.Client.Pages;
 
 public partial class LoginPage : ContentPage
 {
-    readonly string _AuthenticationUrl = "https://app.messaging-service.example/api/auth/";
-    readonly string _LoginUrl = "https://app.messaging-service.example/Identity/Account/Register";
+    readonly string _AuthenticationUrl = $"{MainService.ServerUrl}/api/auth/";
+    readonly string _LoginUrl = $"{MainService.ServerUrl}/Identity/Account/Register";
 
     public LoginPage()
     {

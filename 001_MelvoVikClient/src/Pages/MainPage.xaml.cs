@@ -111,7 +111,7 @@ namespace MelvoVik.Client.Pages
             }
             else
             {
-                await DisplayAlert(Resources.Strings.MainResources.AlertNoServerConnectionTitle, Resources.Strings.MainResources.AlertNoServerConnectionText, "OK");
+                await DisplayAlert(MelvoVik.Client.Resources.Strings.MainResources.AlertNoServerConnectionTitle, MelvoVik.Client.Resources.Strings.MainResources.AlertNoServerConnectionText, "OK");
                 SwitchBtnConnectEnable(true);
             }
 
@@ -121,8 +121,8 @@ namespace MelvoVik.Client.Pages
         private async Task TryDisConnectHub()
         {
             var confirm = await DisplayAlert(
-                Resources.Strings.MainResources.AlertStopServiceTitle, 
-                Resources.Strings.MainResources.AlertStopServiceText,
+                MelvoVik.Client.Resources.Strings.MainResources.AlertStopServiceTitle, 
+                MelvoVik.Client.Resources.Strings.MainResources.AlertStopServiceText,
                  "OK",
                  "Cancel");
             if (!confirm)

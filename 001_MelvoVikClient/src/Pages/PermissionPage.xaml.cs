@@ -23,8 +23,8 @@ public partial class PermissionPage : ContentPage
             }
             else
             {
-                await DisplayAlert(Resources.Strings.MainResources.AlertNoPermissionTitle,
-                    Resources.Strings.MainResources.AlertNoPermissionText, "OK");
+                await DisplayAlert(MelvoVik.Client.Resources.Strings.MainResources.AlertNoPermissionTitle,
+                    MelvoVik.Client.Resources.Strings.MainResources.AlertNoPermissionText, "OK");
 
                 PlatformService.OpenAppInfo();
             }

@@ -1,0 +1,1 @@
+MelvoVik.Server.SmsServer.Build(args).Run();
