@@ -26,10 +26,10 @@ public class Phone
     public void Tap(string name)
     {
         var button = Top.FindByName<Button>(name);
-        if (button.IsEnabled)
+        if (button?.IsEnabled == true)
             button.SendClicked();
         else
-            Console.WriteLine($"disabled: {name}");
+            Console.WriteLine($"no enabled {name} on {Top.GetType().Name}");
     }
 
     /// <summary>
