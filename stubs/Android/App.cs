@@ -13,6 +13,16 @@ namespace Android.App
     {
         public string? Theme { get; set; }
         public bool MainLauncher { get; set; }
+        public bool NoHistory { get; set; }
+        public bool Exported { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class IntentFilterAttribute(string[] actions) : Attribute
+    {
+        public string[] Actions { get; } = actions;
+        public string[]? Categories { get; set; }
+        public string? DataScheme { get; set; }
     }
 
     /// <summary>The app's process: a new one starts with no receivers registered.</summary>

@@ -56,6 +56,10 @@ namespace Android.Content
 
     public class Intent(string action, Net.Uri? uri = null)
     {
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string CategoryDefault = "android.intent.category.DEFAULT";
+        public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
+
         readonly Dictionary<string, object?> _extras = new();
 
         public string Action { get; } = action;

@@ -26,3 +26,8 @@ namespace Microsoft.Maui
             MauiApplication.Current.Application.CreateWindow(new ActivationState(new MauiContext(MauiApplication.Current.Services)));
     }
 }
+
+namespace Microsoft.Maui.Authentication
+{
+    public class WebAuthenticatorCallbackActivity : Android.App.Activity { }
+}
