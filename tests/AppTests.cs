@@ -40,9 +40,7 @@ public class AppTests
         }
     }
 
-    static Page Main(Phone phone) => ((NavigationPage)phone.Window.Page!).RootPage;
-
-    static T View<T>(Phone phone, string name) => Main(phone).FindByName<T>(name);
+    static T View<T>(Phone phone, string name) => phone.Main.FindByName<T>(name);
 
     static List<T> Rows<T>(Phone phone, string name) => View<ListView>(phone, name).ItemsSource.Cast<T>().ToList();
 

@@ -19,9 +19,14 @@ public class Phone
     public Window Window { get; }
 
     /// <summary>
-    /// The page on top: the last modal page, else the navigation's current page.
+    /// The window's first page, MainPage.
     /// </summary>
-    public Page Top => Window.Navigation.ModalStack.LastOrDefault() ?? ((NavigationPage)Window.Page!).CurrentPage;
+    public Page Main => ((NavigationPage)Window.Page!).RootPage;
+
+    /// <summary>
+    /// The page on top: the last modal page, else MainPage.
+    /// </summary>
+    public Page Top => Window.Navigation.ModalStack.LastOrDefault() ?? Main;
 
     public void Tap(string name)
     {

@@ -8,7 +8,7 @@ UiThread.Run(async () =>
 {
     Essentials.Install();
     var phone = new Phone(args.Length > 0 ? args : ["09000000001"]);
-    var main = phone.Top;
+    var main = phone.Main;
     Console.WriteLine($"page: {main.GetType().Name} {main.FindByName<Label>("LblDeviceNm").Text}");
     phone.Window.ModalPushed += (s, e) => Console.WriteLine($"page: {e.Modal.GetType().Name}");
     phone.Window.ModalPopped += (s, e) => Console.WriteLine($"page: {phone.Top.GetType().Name}");
