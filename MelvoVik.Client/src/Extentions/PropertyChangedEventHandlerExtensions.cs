@@ -22,7 +22,7 @@ public static class PropertyChangedEventHandlerExtensions
         ConstantExpression? expression = memberExpression.Expression as ConstantExpression;
         if (expression == null)
         {
-            throw new ArgumentException("ConstraintExpressionじゃないと駄目");
+            throw new ArgumentException("ConstantExpressionじゃないと駄目");
         }
         // Compiles the constant on every raise to obtain the sender.
         Object? parent = Expression.Lambda(expression).Compile().DynamicInvoke();
