@@ -7,7 +7,7 @@ namespace MelvoVik.Client.Pages;
 public partial class LoginPage : ContentPage
 {
     readonly string _AuthenticationUrl = $"{MainService.ServerUrl}/api/auth/";
-    readonly string _LoginUrl = $"{MainService.ServerUrl}/Identity/Account/Register";
+    readonly string _RegisterUrl = $"{MainService.ServerUrl}/Identity/Account/Register";
 
     public LoginPage()
     {
@@ -15,7 +15,7 @@ public partial class LoginPage : ContentPage
 
         BtnRegister.Clicked += async (s, e) =>
         {
-            await Launcher.OpenAsync(_LoginUrl);
+            await Launcher.OpenAsync(_RegisterUrl);
         };
 
         BtnGoogle.Clicked += async (s, e) =>
